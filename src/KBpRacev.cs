@@ -308,8 +308,8 @@ namespace KBpRacevBD
         }
 
         /// <summary>
-        /// Communication failures and timeouts do not throw here. They return 0 with the exception
-        /// message in p_txtError, and InicializaServer checks this return code.
+        /// Communication failures and timeouts do not throw here. They return 1 with the exception
+        /// message in p_txtError, as a refused login does, and InicializaServer checks this return code.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -333,13 +333,13 @@ namespace KBpRacevBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex) 
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
            catch (Exception ex)
            {
@@ -597,8 +597,12 @@ namespace KBpRacevBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Creates a fresh channel every time. The channel it replaces is neither closed nor
-            // aborted here.
+            // Creates a fresh channel every time. The channel it replaces is aborted, because after
+            // a connection failure it may be faulted and could not be closed.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKBpRacevWCF>(valueA, valueB).Channel;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KBpRacevBD;
@@ -206,11 +207,13 @@ namespace KBpRacevBD.Tests
         public void TrasReinicio_ReconectaEIngresaDeNuevo()
         {
             Ingresar("ana");
+            IClientChannel anterior = (IClientChannel)typeof(KBpRacev).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(racev);
             Reiniciar();
             int recsOut;
             object parametros = DBNull.Value;
             object ownerData = "";
             Assert.Equal("ana|Clientes|0|0||", racev.AS_GetRecords("Clientes", 0, out recsOut, 0, "", ref parametros, ref ownerData));
+            Assert.Equal(CommunicationState.Closed, anterior.State);
             Reiniciar();
             object dataOut;
             string error;
@@ -239,13 +242,13 @@ namespace KBpRacevBD.Tests
         }
 
         [Fact]
-        public void TrasReinicio_ProgramLoginDevuelveCeroConElError()
+        public void TrasReinicio_ProgramLoginDevuelveUnoConElError()
         {
             Ingresar("ana");
             Reiniciar();
             object dataOut;
             string txtError;
-            Assert.Equal(0, Ingresar("ana", out dataOut, out txtError));
+            Assert.Equal(1, Ingresar("ana", out dataOut, out txtError));
             Assert.NotEmpty(txtError);
         }
     }
