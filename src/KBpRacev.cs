@@ -475,8 +475,7 @@ namespace KBpRacevBD
             try
             {
                 object[] parametros = (object[])pDataIN;
-                int oResult = com.GenerarRMT(parametros);
-                return oResult ;
+                return com.GenerarRMT(parametros);
             }
             catch (FaultException ex)
             {
@@ -550,24 +549,18 @@ namespace KBpRacevBD
                 // The channel is rebuilt and the user logged in again, then the SQL runs once more
                 // with the same input. A second failure is not caught.
                 InicializaServer();
-                object[] parametross;
-                int oTempp;
-                object[] oResultt;
-                parametross = (object[])pDataIN;
-                oTempp = com.EjecutarSQL(parametross, out oResultt, out pStError);
-                pDataOUT = oResultt;
-                return oTempp;            
+                parametros = (object[])pDataIN;
+                oTemp = com.EjecutarSQL(parametros, out oResult, out pStError);
+                pDataOUT = oResult;
+                return oTemp;
             }
             catch (System.TimeoutException ex) 
             {
                 InicializaServer();
-                object[] parametross;
-                int oTempp;
-                object[] oResultt;
-                parametross = (object[])pDataIN;
-                oTempp = com.EjecutarSQL(parametross, out oResultt, out pStError);
-                pDataOUT = oResultt;
-                return oTempp;              
+                parametros = (object[])pDataIN;
+                oTemp = com.EjecutarSQL(parametros, out oResult, out pStError);
+                pDataOUT = oResult;
+                return oTemp;
             }
             catch (Exception ex)
             {
